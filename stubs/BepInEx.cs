@@ -136,13 +136,13 @@ namespace BepInEx.Configuration
             foreach (string rawLine in File.ReadAllLines(configFilePath))
             {
                 string line = rawLine.Trim();
+                int split = line.IndexOf('=');
                 if (line.StartsWith("[") && line.EndsWith("]"))
                 {
                     section = line.Substring(1, line.Length - 2);
                 }
-                else if (!line.StartsWith("#") && line.Contains('='))
+                else if (!line.StartsWith("#") && split >= 0)
                 {
-                    int split = line.IndexOf('=');
                     fileValues[(section, line.Substring(0, split).Trim())] = line.Substring(split + 1).Trim();
                 }
             }

@@ -65,8 +65,9 @@ public class LessLoudSconcesTests : IClassFixture<LoadedPlugin>
         GameObject reference = Reference();
         GameObject[] pieces = names.Split(' ').Select(name => Prefab(name, inactiveChild: true)).ToArray();
 
-        Wake(pieces.Append(reference).ToArray());
-        Wake(pieces.Append(reference).ToArray());
+        GameObject[] prefabs = pieces.Append(reference).ToArray();
+        Wake(prefabs);
+        Wake(prefabs);
 
         Assert.All(pieces, piece => AssertSound(piece, 0.5f * volume, 0.6f * volume, 2f * distance, 20f * distance, AudioRolloffMode.Linear));
         AssertSound(reference, 0.5f, 0.6f, 2f, 20f, AudioRolloffMode.Linear);
