@@ -444,10 +444,10 @@ namespace LessLoudSconces
 
             // This and the following _end prefab both use the cooking multiplier, while the two
             // fermenter add and tap prefabs use the fermenter-use multiplier.
-            GameObject fermenterUsePrefab = __instance.GetPrefab("sfx_gui_craftitem_cauldron");
-            if (fermenterUsePrefab != null)
+            GameObject cookingPrefab = __instance.GetPrefab("sfx_gui_craftitem_cauldron");
+            if (cookingPrefab != null)
             {
-                ZSFX[] allZsfxOnPiece = fermenterUsePrefab.GetComponentsInChildren<ZSFX>(true);
+                ZSFX[] allZsfxOnPiece = cookingPrefab.GetComponentsInChildren<ZSFX>(true);
                 if (allZsfxOnPiece != null)
                 {
                     foreach (ZSFX zsfx in allZsfxOnPiece)
@@ -464,10 +464,10 @@ namespace LessLoudSconces
                 }
             }
 
-            GameObject fermenterUseEndPrefab = __instance.GetPrefab("sfx_gui_craftitem_cauldron_end");
-            if (fermenterUseEndPrefab != null)
+            GameObject cookingEndPrefab = __instance.GetPrefab("sfx_gui_craftitem_cauldron_end");
+            if (cookingEndPrefab != null)
             {
-                ZSFX[] allZsfxOnPiece = fermenterUseEndPrefab.GetComponentsInChildren<ZSFX>(true);
+                ZSFX[] allZsfxOnPiece = cookingEndPrefab.GetComponentsInChildren<ZSFX>(true);
                 if (allZsfxOnPiece != null)
                 {
                     foreach (ZSFX zsfx in allZsfxOnPiece)
